@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;  
+
+namespace GaldeRex
+{
+    [Serializable]
+    public class SerializableDictionary {}
+}
