@@ -1,4 +1,4 @@
-using GaldeRex.Extensions;
+using static GaldeRex.Extensions;
 using FMOD.Studio;
 using FMODUnity;
 
@@ -70,7 +70,7 @@ public static class AudioHelper
     {
         switch (_music)
         {
-            case AudioMusic.MAIN_MUSIC:
+            case AudioMusic.MUSIC:
                 return "Music";
             default:
                 throw new ArgumentException(string.Format("Audio music {0} has not been set up in AudioHelper.toFmodName()!", _music));

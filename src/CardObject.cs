@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GaldeRex.Coroutines;
+using GaldeRex;
 
 /// <summary>
 /// The scene object for one card: sorting, face or back, number sprite, web overlay and the move

@@ -35,7 +35,7 @@ public class DeckObject : MonoBehaviour
     private Maybe<Coroutine> movement_coroutine = new Maybe<Coroutine>();
     private Maybe<Coroutine> hover_coroutine = new Maybe<Coroutine>();
 
-    private OutlineState base_state = OutlineState.FADED;
+    private OutlineState base_state = OutlineState.INACTIVE;
     public bool isDeckPicked { get; private set; } = false;
 
     public int Cards_Remaining

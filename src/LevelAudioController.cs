@@ -24,7 +24,7 @@ public class LevelAudioController : MonoBehaviour
 
     public void onPutDown(Vector2Int _pos, AbstractDeck _deck)
     {
-        AudioHandler.instance.playSfx(_deck.Cards_in_deck > 1 ? AudioSfx.DECK_PUT_DOWN : AudioSfx.CARD_PUT_DOWN);
+        AudioHandler.instance.playSfx(_deck.Cards_in_deck > 1 ? AudioSfx.CARD_PUT_DOWN_CARD : AudioSfx.CARD_PUT_DOWN_EMPTY);
     }
 
     public void makeVisible()

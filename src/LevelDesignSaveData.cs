@@ -1,4 +1,3 @@
-using GaldeRex.Collections;
 using System;
 using System.Collections.Generic;
 using System.Linq;

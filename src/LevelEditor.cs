@@ -131,7 +131,11 @@ public class LevelEditor : MonoBehaviour
         decor_handler.setTheme(editor_region);
     }
 
-    public void loadLevel(string _level_name) => GameHandler.instance.save_handler.loadCreatedLevel(_level_name);
+    public void loadLevel(string _level_name)
+    {
+        GameHandler.instance.setLevelEditorLevelToLoad(GameHandler.instance.save_handler.loadCreatedLevel(_level_name));
+        transition.startLevelTransition(() => GameHandler.instance.loadScene("LevelEditorScene"));
+    }
 
     public void addCard(CardData _card)
     {

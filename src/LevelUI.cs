@@ -30,10 +30,10 @@ public class LevelUI : SceneChangeMenu
             right_side.SetActive(false);
         }
 
-        if(!GameHandler.instance.has_next_level || GameHandler.instance.level_origin != GameHandler.LevelOrigin.GAME)
+        if(!GameHandler.instance.has_next_level || GameHandler.instance.level_origin != LevelOrigin.GAME)
         {
             next_level_button.SetActive(false);
-            if (GameHandler.instance.level_origin == GameHandler.LevelOrigin.GAME)
+            if (GameHandler.instance.level_origin == LevelOrigin.GAME)
                 game_complete_text.SetActive(true);
         }
     }
@@ -74,7 +74,7 @@ public class LevelUI : SceneChangeMenu
     /// </summary>
     public void levelSelect()
     {
-        if(GameHandler.instance.level_origin == GameHandler.LevelOrigin.GAME)
+        if(GameHandler.instance.level_origin == LevelOrigin.GAME)
         {
             moveToScene("LevelSelectionScene");
         }

@@ -61,7 +61,7 @@ public class ObjectController : MonoBehaviour
         {
             // Decks outside the given set are switched off, so each call replaces the previous
             // selection rather than adding to it.
-            entry.Value.setOutline(grid_poss.Contains(entry.Key) ? _wanted_state : OutlineState.OFF);
+            entry.Value.setOutline(grid_poss.Contains(entry.Key) ? _wanted_state : OutlineState.NONE);
         }
     }
 
@@ -314,7 +314,7 @@ public class ObjectController : MonoBehaviour
         {
             entry.Value.can_interact = controller.board[entry.Key].occupant.value.Visible  && controller.board[entry.Key].CanPickUp
                                        || (controller.checkIfSpacesIsAccessable(entry.Key) && !controller.board[entry.Key].occupant.value.Visible && controller.board[entry.Key].canMakeVisible());
-            entry.Value.setOutline(entry.Value.can_interact ? OutlineState.SELECTED : OutlineState.OFF);
+            entry.Value.setOutline(entry.Value.can_interact ? OutlineState.SELECTED : OutlineState.NONE);
         }
     }
 }

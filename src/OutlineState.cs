@@ -6,6 +6,7 @@ using UnityEngine;
 [System.Serializable]
 public enum OutlineState
 {
+    NOT_INIT = -1,
     NONE,
     INACTIVE,
     SELECTED,

@@ -89,7 +89,7 @@ public class PanCamera : MonoBehaviour
         {
             if (manual_min_max)
             {
-                return (min, max);
+                return (this.min, this.max);
             }
             // The bounds are pulled in by twice the visible size. Each axis is then limited at the
             // centre, so a small board locks the camera to its middle instead of giving min > max.

@@ -18,11 +18,11 @@ public class SO_LevelLoader : ScriptableObject
     //Functions
     public LevelDesignSaveData loadLevel(int _lvl)
     {
-        return SaveHandler.Deserialize<LevelDesignSaveData>(levels[_lvl].bytes);
+        return GaldeRex.Save.SaveHandler.Deserialize<LevelDesignSaveData>(levels[_lvl].bytes);
     }
     public LevelDesignSaveData loadLevel(TextAsset _lvl)
     {
-        return SaveHandler.Deserialize<LevelDesignSaveData>(_lvl.bytes);
+        return GaldeRex.Save.SaveHandler.Deserialize<LevelDesignSaveData>(_lvl.bytes);
     }
 
     /// <summary>

@@ -1,4 +1,4 @@
-using GaldeRex.Extensions;
+using static GaldeRex.Extensions;
 using GaldeRex.Save;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using GaldeRex.Coroutines;
+using GaldeRex;
 
 public class SimpleFollowScript : MonoBehaviour
 {

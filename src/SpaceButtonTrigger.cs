@@ -1,5 +1,4 @@
 using GaldeRex;
-using GaldeRex.Maths;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,8 +1,5 @@
-using com.rlabrecque.steamworks.net;
-using GaldeRex.Extensions;
+using static GaldeRex.Extensions;
 using GaldeRex.Save;
-using Steamworks;
-using Unity.Burst.Intrinsics;
 using UnityEngine;
 
 /// <summary>

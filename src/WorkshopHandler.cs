@@ -1,6 +1,4 @@
-using com.rlabrecque.steamworks.net;
-using GaldeRex.Extensions;
-using Steamworks;
+using static GaldeRex.Extensions;
 using UnityEngine;
 
 public class WorkshopHandler : MonoBehaviour
