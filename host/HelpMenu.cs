@@ -11,9 +11,9 @@ static class HelpMenu
 {
     public static HelperMenu build(Transform _canvas)
     {
-        CanvasGroup panel_group = panel("help-menu", _canvas, false);
+        CanvasGroup panel_group = Make.panel("help-menu", _canvas, false);
         Transform panel = panel_group.transform;
-        CanvasGroup sections = Make.panel("help-sections", panel, true);
+        CanvasGroup sections = Make.panel("help-sections", panel_group.transform, true);
         GameObject core = ui("help-core-section", sections.transform), card = ui("help-card-section", sections.transform), deck = ui("help-deck-section", sections.transform);
         text("help-core-text", core.transform, "Open a path from the bottom row to the top row.");
         text("help-deck-text", deck.transform, "A whole stack moves to a tile next to it, onto a card it stacks on.");
