@@ -1,11 +1,16 @@
+using System;
+using TMPro;
 using UnityEngine;
+using UnityEngine.Localization;
+using UnityEngine.Localization.Settings;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using static Make;
 
 /// <summary>
 /// The help menu both the main menu and a level hold: core, card and deck sections that switch with
-/// a fade; the card section has the card calculator and a looping video.
+/// a fade; the card section has the card calculator (a new card each time it opens, and the cards it
+/// goes on) and a looping video. Its texts come from the UI_Text table and follow the language.
 /// </summary>
 static class HelpMenu
 {
@@ -13,10 +18,11 @@ static class HelpMenu
     {
         CanvasGroup panel_group = Make.panel("help-menu", _canvas, false);
         Transform panel = panel_group.transform;
-        CanvasGroup sections = Make.panel("help-sections", panel_group.transform, true);
+        CanvasGroup sections = Make.panel("help-sections", panel, true);
         GameObject core = ui("help-core-section", sections.transform), card = ui("help-card-section", sections.transform), deck = ui("help-deck-section", sections.transform);
-        text("help-core-text", core.transform, "Open a path from the bottom row to the top row.");
-        text("help-deck-text", deck.transform, "A whole stack moves to a tile next to it, onto a card it stacks on.");
+        localizedText("help-core-text", core.transform, "Help_Core");
+        localizedText("help-card-text", card.transform, "Help_Cards");
+        localizedText("help-deck-text", deck.transform, "Help_Decks");
 
         CardResult small_card = Engine.prefab(() => Pieces.cardResult("goes-on-card", null));
         GameObject goes_on = ui("goes-on", card.transform);
@@ -34,5 +40,20 @@ static class HelpMenu
         button("help-close", panel, menu.closeMenu);
         button("help", _canvas, menu.openMenu);
         return menu;
+    }
+
+    /// <summary>A text showing a UI_Text key in the selected language, changed with it as a scene's
+    /// listener would; a listener whose text is gone takes itself off.</summary>
+    private static TMP_Text localizedText(string _name, Transform _parent, string _key)
+    {
+        TMP_Text shown = text(_name, _parent, LocalizationSettings.StringDatabase.GetLocalizedString("UI_Text", _key));
+        Action<Locale> on_locale_changed = null;
+        on_locale_changed = _ =>
+        {
+            if (shown == null) { LocalizationSettings.SelectedLocaleChanged -= on_locale_changed; return; }
+            shown.text = LocalizationSettings.StringDatabase.GetLocalizedString("UI_Text", _key);
+        };
+        LocalizationSettings.SelectedLocaleChanged += on_locale_changed;
+        return shown;
     }
 }

@@ -18,10 +18,14 @@ public class Host
 
     public readonly bool dev;
     internal readonly Player player = new Player();
+    /// <summary>The level file given with --debug-level: LevelController's debug level, which every
+    /// level played but one from the editor is replaced by.</summary>
+    public readonly TextAsset debug_level;
 
-    public Host(string _save_folder, bool _dev = false, string _assets_folder = null)
+    public Host(string _save_folder, bool _dev = false, string _assets_folder = null, string _debug_level = null)
     {
         dev = _dev;
+        if (_debug_level != null) debug_level = new TextAsset(File.ReadAllBytes(_debug_level)) { name = Path.GetFileName(_debug_level).Replace(".bytes", "") };
         Engine.reset();
         Application.persistentDataPath = Path.GetFullPath(_save_folder);
         Application.dataPath = Path.GetFullPath(_assets_folder ?? "Assets");
@@ -40,6 +44,7 @@ public class Host
   press <button>                press a button shown on screen, by its name
   type <field> <text>           type a text into an input field and confirm it
   click <x> <y> [right]         click a board cell with the left (or right) mouse button
+  click <thing> [right]         click a thing look lists by name and position (a bee)
   drag <x> <y> <x2> <y2> [right] press on a cell, drag to another and let go
   point <x> <y>                 move the mouse over a cell
   scroll <amount>               turn the mouse wheel (positive zooms in)
@@ -47,6 +52,7 @@ public class Host
   wait <seconds>                let the game run
   set <setting> <value>         the settings screen: master|music|ambience|sfx 0-100, language en|fr,
                                 screen fullscreen|borderless|windowed, spiders|tutorial|advice on|off
+  rename-levels                 (--dev) save every campaign level as ""Lvl N"" into Assets/Levels/UnderConstruction/
   quit";
 
     /// <summary>Runs one typed command; false once the player quits.</summary>
@@ -65,11 +71,12 @@ public class Host
                 case "press": pressButton(string.Join(" ", words.Skip(1))); break;
                 case "type": typeInto(words[1], string.Join(" ", words.Skip(2))); break;
                 case "point": player.point(screenOf(cell(words, 1))); break;
-                case "click": click(cell(words, 1), button(words, 3)); break;
+                case "click": bool on_cell = int.TryParse(words[1], out _); click(on_cell ? screenOf(cell(words, 1)) : screenOf(words[1]), button(words, on_cell ? 3 : 2)); break;
                 case "drag": drag(cell(words, 1), cell(words, 3), button(words, 5)); break;
                 case "scroll": player.scroll(number(words, 1)); break;
                 case "undo": player.key("Undo"); break;
                 case "set": SettingsScreen.set(words[1], words.Length > 2 ? words[2] : ""); break;
+                case "rename-levels": renameLevels(); return true;
                 default: Console.WriteLine($"unknown command '{words[0]}' (help lists them)"); return true;
             }
         }
@@ -80,6 +87,15 @@ public class Host
         }
         Engine.wait(settle_seconds);
         return true;
+    }
+
+    /// <summary>The developer's tool: the campaign levels saved again under their numbers.</summary>
+    private void renameLevels()
+    {
+        if (!dev) { Console.WriteLine("rename-levels is a developer tool: start with --dev"); return; }
+        var levels = (SO_LevelLoader)Make.get(GameHandler.instance, "levels");
+        levels.renameAllLevelToNumber();
+        Console.WriteLine($"saved {levels.Count} levels as Lvl 1 to Lvl {levels.Count} in Assets/Levels/UnderConstruction/");
     }
 
     private static float number(string[] _words, int _at) => float.Parse(_words[_at], CultureInfo.InvariantCulture);
@@ -94,9 +110,17 @@ public class Host
         return camera.WorldToScreenPoint(BoardHelper.gridToWorldPos(_cell));
     }
 
-    private void click(Vector2Int _cell, PointerEventData.InputButton _button)
+    /// <summary>The screen point over a shown world object with a collider, found by its name.</summary>
+    private static Vector2 screenOf(string _thing)
     {
-        player.point(screenOf(_cell));
+        GameObject go = Engine.scene_objects().FirstOrDefault(_g => _g.name == _thing && Look.shown(_g) && _g.GetComponent<Collider2D>() != null)
+                        ?? throw new ArgumentException($"nothing called '{_thing}' can be clicked here");
+        return Camera.main.WorldToScreenPoint(go.transform.position);
+    }
+
+    private void click(Vector2 _screen, PointerEventData.InputButton _button)
+    {
+        player.point(_screen);
         Engine.frame();
         player.press(_button);
         Engine.frame();
@@ -120,13 +144,13 @@ public class Host
     }
 
     private static T shownByName<T>(string _name) where T : Component
-        => Engine.scene_objects().Where(_g => _g.name == _name && Look.shown(_g)).Select(_g => _g.GetComponent<T>()).FirstOrDefault(_c => _c != null)
+        => Engine.scene_objects().Where(_g => Look.nameOf(_g) == _name && Look.shown(_g)).Select(_g => _g.GetComponent<T>()).FirstOrDefault(_c => _c != null)
            ?? throw new ArgumentException($"no {typeof(T).Name.ToLower()} called '{_name}' is on screen");
 
     private void pressButton(string _name)
     {
         Button b = shownByName<Button>(_name);
-        if (!b.IsInteractable()) Console.WriteLine($"'{_name}' cannot be pressed now");
+        if (!b.IsInteractable() || !b.enabled) Console.WriteLine($"'{_name}' cannot be pressed now");
         b.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = player.pointer });
     }
 

@@ -23,10 +23,28 @@ static class Look
     public static bool shown(GameObject _go)
     {
         if (_go == null || !_go.activeInHierarchy) return false;
+        // A page slid sideways by half the 1920 wide canvas or more lies off the screen.
+        if (_go.transform is RectTransform && Mathf.Abs(_go.transform.position.x) >= 960) return false;
         for (Transform t = _go.transform; t != null; t = t.parent)
             if (t.GetComponents<CanvasGroup>().Any(_g => _g.enabled && _g.alpha < 0.01f)) return false;
         return true;
     }
+
+    /// <summary>What the player calls a button by: its name, and the number its digit images show (level-12).</summary>
+    public static string nameOf(GameObject _go)
+    {
+        string name = _go.name.Replace("(Clone)", "");
+        if (_go.GetComponent<Button>() == null) return name;
+        string digits = string.Concat(_go.GetComponentsInChildren<Image>().Where(_i => digit(_i) && shown(_i.gameObject)).Select(_i => _i.sprite.name[^1]));
+        return digits == "" ? name : name + "-" + digits;
+    }
+
+    private static bool digit(Image _i) => _i.sprite != null && _i.sprite.name.StartsWith("digit-");
+
+    /// <summary>Score pins: a "pin-lit" image is lit once it has grown to its full size.</summary>
+    private static string pins(IEnumerable<Image> _lit) => $"{_lit.Count(_i => _i.transform.localScale.x > 0.99f)}/{_lit.Count()}";
+
+    private static bool pin(Image _i) => _i.sprite != null && _i.sprite.name == "pin-lit";
 
     private static IEnumerable<T> all<T>() where T : Component
         => Engine.scene_objects().SelectMany(_g => _g.GetComponents<T>()).Where(_c => shown(_c.gameObject));
@@ -35,16 +53,30 @@ static class Look
     {
         var s = new StringBuilder();
         s.AppendLine("scene: " + SceneManager.GetActiveScene().name);
+        s.AppendLine($"screen: {Screen.fullScreenMode} {Screen.width}x{Screen.height}");
         Camera camera = Camera.main;
         if (camera != null) s.AppendLine($"camera: ({f(camera.transform.position.x)}, {f(camera.transform.position.y)}) size {f(camera.orthographicSize)}");
+        line(s, "other cameras", all<Camera>().Where(_c => _c != camera && _c.enabled && _c.gameObject.name != "UI Camera")
+                                              .Select(_c => $"{_c.gameObject.name} ({f(_c.transform.position.x)}, {f(_c.transform.position.y)}) size {f(_c.orthographicSize)}"));
         line(s, "panels", all<CanvasGroup>().Where(_g => _g.gameObject.name != "Transition").Select(_g => _g.gameObject.name + (_g.interactable ? "" : " (no input)")));
-        line(s, "buttons", all<Button>().Select(_b => _b.gameObject.name + (_b.IsInteractable() ? "" : " (off)")));
+        line(s, "buttons", all<Button>().Select(_b => nameOf(_b.gameObject) + (_b.GetComponentsInChildren<Image>().Where(pin).ToList() is var p && p.Count > 0 ? " pins " + pins(p) : "")
+                                                      + (_b.IsInteractable() && _b.enabled ? "" : " (off)")));
+        line(s, "pins", all<Image>().Where(_i => pin(_i) && _i.GetComponentInParent<Button>() == null).GroupBy(_i => _i.transform.parent.parent)
+                                    .Select(_g => $"{_g.Key.name} {pins(_g)}"));
         line(s, "texts", all<TMP_Text>().Where(_t => _t.text != "").Select(_t => $"{_t.gameObject.name} \"{_t.text.Replace("\n", "\\n")}\""));
         line(s, "fields", all<TMP_InputField>().Select(_i => $"{_i.gameObject.name} \"{_i.text}\""));
         line(s, "dropdowns", all<TMP_Dropdown>().Select(_d => $"{_d.gameObject.name} \"{(_d.options.Count > _d.value ? _d.options[_d.value].text : "")}\" of {string.Join("|", _d.options.Select(_o => _o.text))}"));
-        line(s, "images", all<Image>().Where(_i => _i.sprite != null && _i.sprite.name != "button" && _i.sprite.name != "input")
-                                       .Select(_i => $"{_i.gameObject.name}={_i.sprite.name}"));
+        // A card shown in the UI is its images under one object: its background and number tell it.
+        List<Image> images = all<Image>().Where(_i => _i.sprite != null && _i.sprite.name != "button" && _i.sprite.name != "input" && _i.sprite.name != "pin" && !pin(_i)
+                                                      && !(digit(_i) && _i.GetComponentInParent<Button>() != null)).ToList();
+        List<Transform> ui_cards = images.Where(_i => _i.gameObject.name == "number" && _i.transform.parent != null).Select(_i => _i.transform.parent)
+                                         .Where(_c => images.Any(_i => _i.transform.parent == _c && _i.gameObject.name == "background")).ToList();
+        line(s, "cards", ui_cards.Select(_c => _c.gameObject.name + " " + string.Join(" ", images.Where(_i => _i.transform.parent == _c && _i.gameObject.name is "background" or "number")
+                                                                                                 .Select(_i => $"{_i.gameObject.name}={_i.sprite.name}"))));
+        line(s, "images", images.Where(_i => !ui_cards.Contains(_i.transform.parent)).Select(_i => $"{_i.gameObject.name}={_i.sprite.name}"));
         line(s, "videos", all<VideoPlayer>().Select(_v => $"{_v.gameObject.name} {(_v.isPlaying ? "playing" : "paused")} (played {_v.playCount}x)"));
+        line(s, "bees", Engine.scene_objects().SelectMany(_g => _g.GetComponents<SpriteRenderer>()).Where(_r => seen(_r) && _r.sprite.name == "bee")
+                                .Select(_r => $"{_r.gameObject.name} ({f(_r.transform.position.x)}, {f(_r.transform.position.y)})"));
         s.Append(board());
         return s.ToString();
     }
@@ -71,6 +103,7 @@ static class Look
     {
         var cells = new Dictionary<Vector2Int, Cell>();
         var hand = new List<(int order, string card)>();
+        var undecorated = new List<string>();
         Cell at(Vector3 _pos) => cells.TryGetValue(cellOf(_pos), out Cell c) ? c : cells[cellOf(_pos)] = new Cell();
         List<SpriteRenderer> renderers = Engine.scene_objects().SelectMany(_g => _g.GetComponents<SpriteRenderer>()).Where(seen).ToList();
 
@@ -87,6 +120,8 @@ static class Look
                 SpriteRenderer number = card.GetComponentsInChildren<SpriteRenderer>().FirstOrDefault(_n => seen(_n) && _n.sprite.name.StartsWith("number-"));
                 bool webbed = card.GetComponentsInChildren<SpriteRenderer>().Any(_w => seen(_w) && (_w.sprite.name == "web" || _w.sprite.name == "tangle"));
                 string label = (name == "card-back" || number == null ? "??" : char.ToUpper(name[5]) + number.sprite.name.Substring(7)) + (webbed ? "#" : "");
+                if (name != "card-back" && !card.GetComponentsInChildren<SpriteRenderer>().Any(_d => seen(_d) && _d.gameObject.name == "decoration"))
+                    undecorated.Add(label);
                 int order = card.GetComponent<SortingGroup>()?.sortingOrder ?? 0;
                 SortingGroup deck = card.parent?.GetComponent<SortingGroup>();
                 if (deck != null && deck.sortingLayerName == "PickedUp") hand.Add((order, label));
@@ -105,6 +140,7 @@ static class Look
         for (int y = max_y; y >= min_y; y--)
             s.AppendLine(("y=" + y).PadRight(6) + string.Concat(Enumerable.Range(min_x, max_x - min_x + 1).Select(_x => (text(new Vector2Int(_x, y)) is string t && t != "" ? t : ".").PadRight(width))).TrimEnd());
         if (hand.Count > 0) s.AppendLine("in hand: " + string.Join(" ", hand.OrderByDescending(_c => _c.order).Select(_c => _c.card)));
+        if (undecorated.Count > 0) s.AppendLine("without decoration: " + string.Join(" ", undecorated));
         return s.ToString();
     }
 }

@@ -24,7 +24,7 @@ static class Pieces
     public static TileVisuals tileVisuals(Transform _parent)
     {
         GameObject go = obj("tile", _parent);
-        GameObject win = Engine.prefab(() => renderer("win", null, null, 5).gameObject);
+        GameObject win = Engine.prefab(() => renderer("win", null, sprite("win-tile", 240, 240), 5).gameObject);
         return add<TileVisuals>(go, ("win_sprite", win), ("background", renderer("background", go.transform)),
             ("symbol", renderer("symbol", go.transform, null, 1)), ("decoration", renderer("decoration", go.transform, null, 2)),
             ("outline_inactive", renderer("outline-inactive", go.transform, null, 3)), ("outline_active", renderer("outline-active", go.transform, null, 4)),

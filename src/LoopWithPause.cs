@@ -12,7 +12,7 @@ public class LoopWithPause : MonoBehaviour
     [SerializeField]
     private bool on_start = true;
 
-    private void Start()
+    private void OnEnable()
     {
         if(on_start)
             startLoop();

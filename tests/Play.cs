@@ -12,6 +12,8 @@ sealed class Play : IDisposable
 {
     public readonly string folder;
     public Host host { get; private set; }
+    /// <summary>What the start printed (the sounds it began).</summary>
+    public readonly string started;
     private readonly string working_folder = Environment.CurrentDirectory;
 
     /// <summary>The repository's Assets folder, found above the test's own folder.</summary>
@@ -19,12 +21,13 @@ sealed class Play : IDisposable
         .Select(_up => Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, string.Concat(Enumerable.Repeat("../", _up)), "Assets")))
         .First(Directory.Exists);
 
-    public Play(bool _dev = false, string _folder = null)
+    /// <summary>A new run; _debug_level is the file given with --debug-level.</summary>
+    public Play(bool _dev = false, string _folder = null, string _debug_level = null)
     {
         folder = _folder ?? Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid());
         Directory.CreateDirectory(folder);
         Environment.CurrentDirectory = folder;
-        capture(() => host = new Host(folder, _dev, assets));
+        started = capture(() => host = new Host(folder, _dev, assets, _debug_level));
     }
 
     /// <summary>Starts the program again on the same save folder, as a new run would.</summary>
