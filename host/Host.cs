@@ -151,14 +151,24 @@ public class Host
     {
         Button b = shownByName<Button>(_name);
         if (!b.IsInteractable() || !b.enabled) Console.WriteLine($"'{_name}' cannot be pressed now");
-        b.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = player.pointer });
+        asEngine(() => b.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = player.pointer }));
+    }
+
+    /// <summary>Runs the game's handlers as the engine's event system does: what they throw is logged.</summary>
+    private static void asEngine(Action _handlers)
+    {
+        try { _handlers(); }
+        catch (Exception e) { Debug.LogException(e); }
     }
 
     private void typeInto(string _name, string _text)
     {
         TMP_InputField field = shownByName<TMP_InputField>(_name);
         if (!field.IsInteractable()) throw new ArgumentException($"'{_name}' does not take input now");
-        field.text = _text;
-        field.onEndEdit.Invoke(_text);
+        asEngine(() =>
+        {
+            field.text = _text;
+            field.onEndEdit.Invoke(_text);
+        });
     }
 }

@@ -294,7 +294,7 @@ namespace UnityEngine
         public static void Log(object _message) => write(LogType.Log, _message);
         public static void LogWarning(object _message) => write(LogType.Warning, _message);
         public static void LogError(object _message) => write(LogType.Error, _message);
-        public static void LogException(Exception _e) => write(LogType.Exception, _e);
+        public static void LogException(Exception _e) => write(LogType.Exception, $"{_e.GetType().Name}: {_e.Message}");
 
         private static void write(LogType _type, object _message)
         {
