@@ -43,7 +43,7 @@ static class MainMenuScene
         BeeMovement bee_movement = add<BeeMovement>(bee, ("speed", 150f), ("turn_speed", 180f), ("y_diff", 20f), ("y_duration", 0.8f),
             ("relative_min_max", new Vector3(400, 150)), ("loop_size", new Vector2(40, 80)), ("loop_odds", new Vector2Int(1, 10)));
         collider(bee, 100, 100);
-        onPointerDown(bee, _ => audio.onBeeClick(), _ => bee_movement.beeAchievement());
+        Pieces.onPointerDown(bee, _ => audio.onBeeClick(), _ => bee_movement.beeAchievement());
 
         GameObject cinematic_bee = renderer("cinematic-bee", bees, sprite("bee"), 20, new Vector3(-800, -400)).gameObject;
         add<BeeMovementCinematic>(cinematic_bee, ("speed", 300f), ("turn_speed", 360f), ("y_diff", 10f), ("y_duration", 0.6f),
@@ -54,13 +54,6 @@ static class MainMenuScene
 
         HelpMenu.build(canvas);
         settings(canvas, menu_panel.transform);
-    }
-
-    /// <summary>A MouseInteraction whose pointer-down event runs the given calls.</summary>
-    private static void onPointerDown(GameObject _go, params Action<PointerEventData>[] _calls)
-    {
-        var down = (UnityEngine.Events.UnityEvent<PointerEventData>)get(add<MouseInteraction>(_go), "on_pointer_down");
-        foreach (var call in _calls) down.AddListener(_d => call(_d));
     }
 
     /// <summary>The settings panel: screen mode and language dropdowns holding the settings in force,

@@ -12,12 +12,14 @@ using static Make;
 static class Pieces
 {
     /// <summary>A MouseInteraction whose pointer-up event runs the given calls.</summary>
-    public static MouseInteraction onPointerUp(GameObject _go, params Action<PointerEventData>[] _calls)
+    public static void onPointerUp(GameObject _go, params Action<PointerEventData>[] _calls) => onPointer(_go, "on_pointer_up", _calls);
+
+    public static void onPointerDown(GameObject _go, params Action<PointerEventData>[] _calls) => onPointer(_go, "on_pointer_down", _calls);
+
+    private static void onPointer(GameObject _go, string _event, Action<PointerEventData>[] _calls)
     {
-        MouseInteraction mouse = add<MouseInteraction>(_go);
-        var up = (UnityEngine.Events.UnityEvent<PointerEventData>)get(mouse, "on_pointer_up");
-        foreach (var call in _calls) up.AddListener(_d => call(_d));
-        return mouse;
+        var pointer_event = (UnityEngine.Events.UnityEvent<PointerEventData>)get(add<MouseInteraction>(_go), _event);
+        foreach (var call in _calls) pointer_event.AddListener(_d => call(_d));
     }
 
     /// <summary>A tile's look: background, symbol, decoration, outlines and foreground.</summary>
