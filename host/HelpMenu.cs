@@ -1,7 +1,5 @@
-using System;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
 using UnityEngine.UI;
 using UnityEngine.Video;
@@ -43,17 +41,11 @@ static class HelpMenu
     }
 
     /// <summary>A text showing a UI_Text key in the selected language, changed with it as a scene's
-    /// listener would; a listener whose text is gone takes itself off.</summary>
+    /// listener would.</summary>
     private static TMP_Text localizedText(string _name, Transform _parent, string _key)
     {
         TMP_Text shown = text(_name, _parent, LocalizationSettings.StringDatabase.GetLocalizedString("UI_Text", _key));
-        Action<Locale> on_locale_changed = null;
-        on_locale_changed = _ =>
-        {
-            if (shown == null) { LocalizationSettings.SelectedLocaleChanged -= on_locale_changed; return; }
-            shown.text = LocalizationSettings.StringDatabase.GetLocalizedString("UI_Text", _key);
-        };
-        LocalizationSettings.SelectedLocaleChanged += on_locale_changed;
+        onLocaleChanged(shown, () => shown.text = LocalizationSettings.StringDatabase.GetLocalizedString("UI_Text", _key));
         return shown;
     }
 }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
 using UnityEngine.UI;
 using static Make;
@@ -73,16 +71,12 @@ static class MainMenuScene
         Image title_image = image("title", _canvas, LocalizationSettings.AssetDatabase.GetLocalizedAsset<Sprite>(title_table, title_key));
         LocalisedImage title = add<LocalisedImage>(title_image.gameObject, ("image", title_image), ("rescale_on_localise", true));
 
-        // As a scene's listener would be; one whose objects are gone takes itself off.
-        Action<Locale> on_locale_changed = null;
-        on_locale_changed = _ =>
+        onLocaleChanged(title, () =>
         {
-            if (title == null) { LocalizationSettings.SelectedLocaleChanged -= on_locale_changed; return; }
             screen_mode.setDropDowns();
             language.setDropDowns();
             title.setImage(LocalizationSettings.AssetDatabase.GetLocalizedAsset<Sprite>(title_table, title_key));
-        };
-        LocalizationSettings.SelectedLocaleChanged += on_locale_changed;
+        });
 
         add<CompileStateCheck>(image("demo-banner", panel_group.transform, sprite("demo-banner")).gameObject, ("activate_demo", true), ("destroy_on_inactive", true));
     }
