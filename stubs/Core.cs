@@ -80,8 +80,7 @@ namespace UnityEngine
         public Component AddComponent(Type _type)
         {
             foreach (RequireComponent req in _type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Component c = (Component)Activator.CreateInstance(_type, true);
             Engine.attach(this, c);
             Engine.added(c);
@@ -101,7 +100,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindGameObjectWithTag(string _tag) => Engine.scene_objects().FirstOrDefault(_g => _g.tag == _tag && _g.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string _tag) => Engine.scene_objects().Where(_g => _g.tag == _tag && _g.activeInHierarchy).ToArray();
     }
 
     public class Component : Object
@@ -112,7 +110,6 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public override string name { get => gameObject?.name ?? base.name; set { if (gameObject != null) gameObject.name = value; else base.name = value; } }
 
-        public bool CompareTag(string _tag) => gameObject.CompareTag(_tag);
         public Component GetComponent(Type _type) => gameObject.GetComponent(_type);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
@@ -154,7 +151,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator _routine) => Engine.startCoroutine(this, _routine);
         public void StopCoroutine(Coroutine _routine) => Engine.stopCoroutine(_routine);
         public void StopAllCoroutines() => Engine.stopAllCoroutines(this);
-        public static void print(object _message) => Debug.Log(_message);
     }
 
     public class ScriptableObject : Object
@@ -179,7 +175,7 @@ namespace UnityEngine
         public string text => System.Text.Encoding.UTF8.GetString(data);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         private Transform parent_transform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -190,9 +186,6 @@ namespace UnityEngine
 
         public Transform parent { get => parent_transform; set => SetParent(value, true); }
         public Transform root => parent_transform == null ? this : parent_transform.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int _index) => children[_index];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 lossyScale => parent_transform == null ? localScale : scale(parent_transform.lossyScale, localScale);
         public Quaternion rotation
@@ -205,8 +198,6 @@ namespace UnityEngine
             get => parent_transform == null ? localPosition : parent_transform.TransformPoint(localPosition);
             set => localPosition = parent_transform == null ? value : parent_transform.InverseTransformPoint(value);
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value.x, value.y, value.z); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value.x, value.y, value.z); }
 
         public Vector3 TransformPoint(Vector3 _local) => position + rotation * scale(lossyScale, _local);
         public Vector3 InverseTransformPoint(Vector3 _world)
@@ -234,8 +225,6 @@ namespace UnityEngine
             }
             Engine.sync(gameObject);
         }
-
-        public Transform Find(string _name) => children.FirstOrDefault(_c => _c.name == _name);
 
         internal IEnumerable<GameObject> subtree()
         {
@@ -270,27 +259,16 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type _type) => m_Type0 = _type;
-        public RequireComponent(Type _type, Type _type2) { m_Type0 = _type; m_Type1 = _type2; }
-        public RequireComponent(Type _type, Type _type2, Type _type3) { m_Type0 = _type; m_Type1 = _type2; m_Type2 = _type3; }
     }
     [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
     #endregion
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
-    public class Logger
-    {
-        public bool logEnabled = true;
-        /// <summary>Messages less severe than this are dropped (Log shows all).</summary>
-        public LogType filterLogType = LogType.Log;
-    }
-
     public static class Debug
     {
-        public static Logger unityLogger { get; } = new Logger();
-
         public static void Log(object _message) => write(LogType.Log, _message);
         public static void LogWarning(object _message) => write(LogType.Warning, _message);
         public static void LogError(object _message) => write(LogType.Error, _message);
@@ -298,8 +276,6 @@ namespace UnityEngine
 
         private static void write(LogType _type, object _message)
         {
-            int severity = _type == LogType.Exception ? 0 : (int)_type;
-            if (!unityLogger.logEnabled || severity > (int)unityLogger.filterLogType) return;
             string prefix = _type switch { LogType.Log => "[log] ", LogType.Warning => "[warning] ", LogType.Exception => "[exception] ", _ => "[error] " };
             Console.WriteLine(prefix + _message);
         }
@@ -311,7 +287,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
@@ -362,7 +337,6 @@ namespace UnityEngine
         public static void SetInt(string _key, int _value) => prefs[_key] = _value.ToString(CultureInfo.InvariantCulture);
         public static void SetFloat(string _key, float _value) => prefs[_key] = _value.ToString(CultureInfo.InvariantCulture);
         public static void SetString(string _key, string _value) => prefs[_key] = _value;
-        public static void DeleteAll() => prefs.Clear();
 
         public static void Save()
         {

@@ -426,7 +426,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; }
         internal Scene(string _name) => name = _name;
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager

@@ -88,8 +88,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = new Color(1, 1, 1, 1);
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
 
         public override Bounds bounds
         {

@@ -37,8 +37,6 @@ namespace TMPro
                 onValueChanged.Invoke(next);
             }
         }
-
-        public void SetTextWithoutNotify(string _text) => value = _text ?? "";
     }
 
     public class TMP_Dropdown : Selectable

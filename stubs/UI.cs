@@ -19,8 +19,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected readonly List<Delegate> listeners = new List<Delegate>();
-        public void RemoveAllListeners() => listeners.Clear();
-        public int listenerCount => listeners.Count;
         protected void invoke(Action<Delegate> _call) => listeners.ToList().ForEach(_call);
     }
 
@@ -28,7 +26,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction _call) => listeners.Add(_call);
-        public void RemoveListener(UnityAction _call) => listeners.Remove(_call);
         public void Invoke() => invoke(_d => ((UnityAction)_d)());
     }
 
@@ -36,7 +33,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> _call) => listeners.Add(_call);
-        public void RemoveListener(UnityAction<T0> _call) => listeners.Remove(_call);
         public void Invoke(T0 _arg0) => invoke(_d => ((UnityAction<T0>)_d)(_arg0));
     }
 
@@ -44,7 +40,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> _call) => listeners.Add(_call);
-        public void RemoveListener(UnityAction<T0, T1> _call) => listeners.Remove(_call);
         public void Invoke(T0 _arg0, T1 _arg1) => invoke(_d => ((UnityAction<T0, T1>)_d)(_arg0, _arg1));
     }
 
@@ -52,7 +47,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1, T2> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2> _call) => listeners.Add(_call);
-        public void RemoveListener(UnityAction<T0, T1, T2> _call) => listeners.Remove(_call);
         public void Invoke(T0 _arg0, T1 _arg1, T2 _arg2) => invoke(_d => ((UnityAction<T0, T1, T2>)_d)(_arg0, _arg1, _arg2));
     }
 }
@@ -96,9 +90,6 @@ namespace UnityEngine.EventSystems
         public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
         public InputButton button { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
         public override string ToString() => $"{button} at {position}";
     }
 
@@ -108,8 +99,6 @@ namespace UnityEngine.EventSystems
         public float distance { get; set; }
         public int sortingLayer { get; set; }
         public int sortingOrder { get; set; }
-        public Vector3 worldPosition { get; set; }
-        public bool isValid => gameObject != null;
     }
 
     /// <summary>
@@ -156,7 +145,7 @@ namespace UnityEngine.EventSystems
                 index++;
                 if (!go.activeInHierarchy || !go.GetComponents<Collider2D>().Any(_c => _c.enabled && _c.OverlapPoint(world))) continue;
                 (int layer, int order) = sortingOf(go);
-                hits.Add((new RaycastResult { gameObject = go, sortingLayer = layer, sortingOrder = order, distance = go.transform.position.z - camera.transform.position.z, worldPosition = world }, index));
+                hits.Add((new RaycastResult { gameObject = go, sortingLayer = layer, sortingOrder = order, distance = go.transform.position.z - camera.transform.position.z }, index));
             }
             return hits.OrderByDescending(_h => _h.hit.sortingLayer).ThenByDescending(_h => _h.hit.sortingOrder)
                        .ThenBy(_h => _h.hit.distance).ThenByDescending(_h => _h.index).Select(_h => _h.hit).ToList();
@@ -234,7 +223,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color { get; set; } = new Color(1, 1, 1, 1);
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
     }
 
