@@ -20,7 +20,7 @@ static class GameScene
 {
     public static void build(Host _host)
     {
-        var (camera, canvas, transition) = frame("GameScene");
+        var (camera, canvas, transition) = frame();
         EventSystem event_system = Engine.scene_objects().Select(_g => _g.GetComponent<EventSystem>()).First(_e => _e != null);
 
         // The pieces the controllers spawn.

@@ -18,7 +18,7 @@ static class LevelEditorScene
 
     public static void build(Host _host)
     {
-        var (camera, canvas, transition) = frame("LevelEditorScene");
+        var (camera, canvas, transition) = frame();
         camera.orthographicSize = 12;
 
         GameObject editor_go = obj("LevelEditor");

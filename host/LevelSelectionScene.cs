@@ -17,7 +17,7 @@ static class LevelSelectionScene
 
     public static void build(Host _host)
     {
-        var (camera, canvas, transition) = frame("LevelSelectionScene");
+        var (camera, canvas, transition) = frame();
 
         LevelSelectionAudio audio = add<LevelSelectionAudio>(obj("LevelSelectionAudio"));
         var on_button_click = new UnityEvent();

@@ -22,7 +22,7 @@ static class MainMenuScene
 
     public static void build(Host _host)
     {
-        var (camera, canvas, transition) = frame("MainMenuScene");
+        var (camera, canvas, transition) = frame();
 
         CanvasGroup menu_panel = panel("main-menu", canvas, true);
         SceneChangeMenu menu = add<SceneChangeMenu>(menu_panel.gameObject, ("menu_group", menu_panel), ("start_open", true), ("transition", transition));
