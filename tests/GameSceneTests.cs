@@ -7,8 +7,6 @@ using Xunit;
 /// verifying a level made in the editor, and the developer's tools.</summary>
 public class GameSceneTests
 {
-    /// <summary>Lvl 1: B4 onto B5, reveal R9 on the path and carry it out of the way.</summary>
-    private static readonly string[] win_level_1 = { "click 1 0", "click 0 0", "click 1 1", "click 1 1", "click 0 2", "wait 3" };
 
     /// <summary>What look shows in a board cell: its tile, its mark and its cards, top first.</summary>
     private static string cell(string _screen, int _x, int _y)
@@ -30,7 +28,7 @@ public class GameSceneTests
         Assert.Contains("hint-text", screen);
         Assert.Equal(("normal~ B5", "normal ??", "normal"), (cell(screen, 0, 0), cell(screen, 0, 1), cell(screen, 0, 2)));
 
-        string heard = play.run(win_level_1);
+        string heard = play.run(Play.win_level_1);
         Assert.Contains("[audio] event:/Sfx WinTile", heard);
         screen = play.look();
         Assert.Equal(("normal*", "normal*", "normal*"), (cell(screen, 1, 0), cell(screen, 1, 1), cell(screen, 1, 2)));
@@ -89,7 +87,7 @@ public class GameSceneTests
     {
         using var play = new Play();
         play.run("press play");
-        play.run(win_level_1);
+        play.run(Play.win_level_1);
         play.run("press next", "click 1 1");
         string screen = play.run("click 1 1", "click 1 0", "look");
         Assert.Equal(("normal~ B4", "normal"), (cell(screen, 1, 0), cell(screen, 1, 1)));

@@ -4,7 +4,6 @@ using Xunit;
 public class LevelSelectionTests
 {
     /// <summary>Level 1 won: B4 onto B5, then R9 turned up and moved away, which opens the middle column.</summary>
-    private static readonly string[] win_level_1 = { "click 1 0", "click 0 0", "click 1 1", "click 1 1", "click 0 2", "wait 5" };
 
     [Fact]
     public void WinningLevelOneLightsItsPinsOpensLevelTwoAndRaisesTheRegionScore()
@@ -19,8 +18,8 @@ public class LevelSelectionTests
         Assert.Contains("LevelButtonClick", play.run("press level-1"));
         Assert.Contains("scene: GameScene", play.look());
         Assert.Contains("=digit-meadow-1", play.look());
-        play.run(win_level_1);
-        play.run("press levels", "wait 2");
+        play.run(Play.win_level_1);
+        play.run("wait 2", "press levels", "wait 2");
         string after = play.look();
         Assert.Contains("level-1 pins 5/5", after);
         Assert.Contains("level-2 pins 0/", after);
@@ -51,13 +50,13 @@ public class LevelSelectionTests
     public void PlayOnTheMainMenuContinuesTheLevelInProgressThenTheNextOnceWon()
     {
         using var play = new Play();
-        play.run("press levels", "press level-1", win_level_1[0], win_level_1[1], "press back", "press back", "press play");
+        play.run("press levels", "press level-1", Play.win_level_1[0], Play.win_level_1[1], "press back", "press back", "press play");
         string screen = play.look();
         Assert.Contains("=digit-meadow-1", screen);
         Assert.Contains("normal~ B4 B5", screen);
 
-        play.run(win_level_1[2..]);
-        play.run("press levels", "press back", "press play");
+        play.run(Play.win_level_1[2..]);
+        play.run("wait 2", "press levels", "press back", "press play");
         Assert.Contains("=digit-meadow-2", play.look());
     }
 }

@@ -22,6 +22,9 @@ sealed class Play : IDisposable
         .First(Directory.Exists);
 
     /// <summary>A new run; _debug_level is the file given with --debug-level.</summary>
+    /// <summary>Lvl 1: B4 onto B5, reveal R9 on the path and carry it out of the way.</summary>
+    public static readonly string[] win_level_1 = { "click 1 0", "click 0 0", "click 1 1", "click 1 1", "click 0 2", "wait 3" };
+
     public Play(bool _dev = false, string _folder = null, string _debug_level = null)
     {
         folder = _folder ?? Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid());
