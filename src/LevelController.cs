@@ -187,9 +187,8 @@ public class LevelController : MonoBehaviour
         catch (ArgumentException _e)
         {
             Debug.Log($"Could not place deck: {_e}");
-            // A failed drop discards the pending undo record. The deck stays in hand, so the
+            // A failed drop keeps the pending pick-up record. The deck stays in hand, so the
             // player can try another space.
-            undo_controller.reset();
             return false;
         }
         // The move is committed only after the drop succeeds, so an undo step covers one pick-up
@@ -277,6 +276,7 @@ public class LevelController : MonoBehaviour
             // Each recorded snapshot is applied to the live space at the same position.
             board[_s.grid_position].undoMove(_s);
         });
+        calculateReachableSpaces();
         on_undo.Invoke(changed_spaces);
     }
 

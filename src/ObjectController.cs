@@ -106,6 +106,7 @@ public class ObjectController : MonoBehaviour
                 decks[_s.grid_position] = createDeckObject(_s.grid_position, _s);
             }
         });
+        checkInteractability();
     }
 
 

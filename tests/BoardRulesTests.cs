@@ -103,5 +103,12 @@ public class BoardRulesTests
         Assert.Equal(new[] { "B5" }, level.cards(0, 1));
         Assert.Empty(level.cards(1, 1));
         Assert.False(level.canUndoMove());
+
+        // A refused drop keeps the deck in hand and its move can still be undone.
+        Assert.True(level.tryPickUpDeck(new Vector2Int(0, 1), true));
+        Assert.False(level.tryPlaceDeck(new Vector2Int(5, 5)));
+        Assert.True(level.tryPlaceDeck(new Vector2Int(1, 1)));
+        Assert.True(level.tryUndoMove());
+        Assert.Equal(new[] { "B5" }, level.cards(0, 1));
     }
 }

@@ -93,6 +93,7 @@ public class GameSceneTests
         Assert.Equal(("normal~ B4", "normal"), (cell(screen, 1, 0), cell(screen, 1, 1)));
         screen = play.run("undo", "look");
         Assert.Equal(("colour-blue~", "normal~ R4"), (cell(screen, 1, 0), cell(screen, 1, 1)));
+        Assert.True(UnityEngine.Engine.scene_objects().Select(_g => _g.GetComponent<DeckObject>()).Single(_d => _d != null && BoardHelper.worldToGridPos(_d.transform.position) == new UnityEngine.Vector2Int(1, 1)).can_interact);
         play.run("click 1 1", "click 1 0");
         screen = play.run("press undo", "look");
         Assert.Equal(("colour-blue~", "normal~ R4"), (cell(screen, 1, 0), cell(screen, 1, 1)));
