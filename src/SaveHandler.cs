@@ -104,7 +104,7 @@ public class SaveHandler
             Save.level_score[Save.last_played_level] >= 3)
             return Save.last_played_level + 1;
         else
-            return Save.last_played_level;
+            return Mathf.Max(Save.last_played_level, 0);
     }
 
     /// <summary>

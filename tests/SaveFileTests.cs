@@ -39,6 +39,7 @@ public class SaveFileTests : IDisposable
     public void ContinuingMovesOnAfterAScoreOfThreeAndLevelsUnlockFromTheOnesBefore()
     {
         var save = new SaveHandler();
+        Assert.Equal(0, save.getContinueLevel());
         save.saveLevelScore(4, 2);
         Assert.Equal(4, save.getContinueLevel());
         save.saveLevelScore(4, 3);
@@ -50,5 +51,15 @@ public class SaveFileTests : IDisposable
         save.saveLevelScore(12, 1);
         Assert.True(save.levelUnlocked(15));
         Assert.False(save.levelUnlocked(16));
+    }
+
+    [Fact]
+    public void AnUnreadableLevelFileLeavesTheOtherCreatedLevelsToLoad()
+    {
+        var save = new SaveHandler();
+        Assert.True(save.saveCreatedLevel(new LevelDesignSaveData(new List<BoardSpace> { normal(0, 0) }, "Pond", "me", Regions.MEADOW), false));
+        File.WriteAllText(Path.Combine(folder, "Save", SaveHandler.lvl_save_folder, "Broken.lvl"), "not a level");
+
+        Assert.Equal(new[] { "Pond" }, save.loadAllLevelsInUserFolder().ConvertAll(_l => _l.name));
     }
 }

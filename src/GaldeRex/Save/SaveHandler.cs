@@ -33,7 +33,7 @@ namespace GaldeRex.Save
                 Directory.CreateDirectory(Application.persistentDataPath + "/" + _path_to_save);
 
                 BinaryFormatter formatter = new BinaryFormatter();
-                FileStream file_stream = File.Create(Application.persistentDataPath + "/" + _path_to_save + _file_name);
+                using FileStream file_stream = File.Create(Application.persistentDataPath + "/" + _path_to_save + _file_name);
                 formatter.Serialize(file_stream, new SaveFile<T>(_data));
                 file_stream.Close();
 
@@ -58,7 +58,7 @@ namespace GaldeRex.Save
                 Directory.CreateDirectory(Application.persistentDataPath + "/" + _path_to_save);
 
                 BinaryFormatter formatter = new BinaryFormatter();
-                FileStream file_stream = File.Create(Application.persistentDataPath + "/" + _path_to_save + _file_name);
+                using FileStream file_stream = File.Create(Application.persistentDataPath + "/" + _path_to_save + _file_name);
                 formatter.Serialize(file_stream, _data);
                 file_stream.Close();
 
@@ -93,11 +93,19 @@ namespace GaldeRex.Save
 
                 foreach (var file_path in info)
                 {
-                    FileStream file_stream = File.Open(file_path, FileMode.Open);
-                    SaveFile<T> save_file = (SaveFile<T>)formatter.Deserialize(file_stream);
-                    file_stream.Close();
+                    // A file that cannot be read is skipped; the others are still loaded.
+                    try
+                    {
+                        using FileStream file_stream = File.Open(file_path, FileMode.Open);
+                        SaveFile<T> save_file = (SaveFile<T>)formatter.Deserialize(file_stream);
+                        file_stream.Close();
 
-                    data.Add(save_file.data);
+                        data.Add(save_file.data);
+                    }
+                    catch (Exception _e)
+                    {
+                        Debug.LogError(string.Format("Failed to load save file: {0} due to error: {1}", file_path, _e));
+                    }
                 }
 
                 return data;
@@ -119,7 +127,7 @@ namespace GaldeRex.Save
             try
             {
                 BinaryFormatter formatter = new BinaryFormatter();
-                FileStream file_stream = File.Open(Application.persistentDataPath + "/" + _file_path_and_name, FileMode.Open);
+                using FileStream file_stream = File.Open(Application.persistentDataPath + "/" + _file_path_and_name, FileMode.Open);
                 SaveFile<T> save_file = (SaveFile<T>)formatter.Deserialize(file_stream);
                 file_stream.Close();
 
@@ -175,7 +183,7 @@ namespace GaldeRex.Save
                 Directory.CreateDirectory(_path_to_save);
 
                 BinaryFormatter formatter = new BinaryFormatter();
-                FileStream file_stream = File.Create(_path_to_save + _file_name);
+                using FileStream file_stream = File.Create(_path_to_save + _file_name);
                 if (_use_save_file)
                 {
                     formatter.Serialize(file_stream, new SaveFile<T>(_data));
@@ -207,7 +215,7 @@ namespace GaldeRex.Save
             try
             {
                 BinaryFormatter formatter = new BinaryFormatter();
-                FileStream file_stream = File.Open(_path_to_save + _file_name, FileMode.Open);
+                using FileStream file_stream = File.Open(_path_to_save + _file_name, FileMode.Open);
                 T loaded;
                 if (_used_save_file)
                 {
