@@ -91,7 +91,7 @@ public struct BoardSpaceSaveData
                 space = new SpaceButtonGate(new Vector2Int(position.type_1, position.type_2), extra_data);
                 break;
             default:
-                throw new ArgumentException("Saved space type unknown! Please set up space type {type} in BoardSpaceSaveData.createBoardSpace()");
+                throw new ArgumentException($"Saved space type unknown! Please set up space type {type} in BoardSpaceSaveData.createBoardSpace()");
         }
 
         // The deck is written straight in, so no placement effects such as colour change or button

@@ -99,11 +99,11 @@ public class DeckObject : MonoBehaviour
     public void setUp(Deck _deck)
     {
         cards = new List<CardObject>();
-        // The top card (a = 0) gets the largest _pos, and the bottom card gets 1; the offset is
-        // still capped by maxDeckDisplacement.
+        // The top card (a = 0) gets the largest _pos, and the bottom card gets 0, as a single card
+        // does; the offset is still capped by maxDeckDisplacement.
         for(int a = 0; a < _deck.Cards_in_deck; a++)
         {
-            instantiateCardObject(_deck.getCard(a), _deck.Visible, (_deck.Cards_in_deck - a));
+            instantiateCardObject(_deck.getCard(a), _deck.Visible, (_deck.Cards_in_deck - a - 1));
         }
     }
 

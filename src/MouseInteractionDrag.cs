@@ -50,9 +50,9 @@ public class MouseInteractionDrag : MouseInteraction
                 return;
             }
         }
-        else
+        else if (eventData.button != PointerEventData.InputButton.Middle)
         {
-            // The timer has run out, or the press was middle-button, so a drag end is reported.
+            // The timer has run out, so a drag end is reported; a middle-button press started no drag.
             on_drag_end.Invoke(eventData);
         }
     }

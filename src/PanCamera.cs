@@ -265,6 +265,7 @@ public class PanCamera : MonoBehaviour
             new_texture.ReadPixels(new Rect(new Vector2Int(Screen.width / 2, Screen.height / 2) - size * (multi / 2), size * multi), 0, 0);
             new_texture.Apply();
             bytes = new_texture.EncodeToPNG();
+            Destroy(new_texture);
             // Each pass captures 0.75 times the previous region until the PNG is at most 900000
             // bytes; e.g. 2, then 1.5, then 1.125.
             multi *= 0.75f;

@@ -556,7 +556,7 @@ namespace GaldeRex.Coroutines
             }
             var infinte = _iterations == 0;
             var loops_left = _iterations;
-            while (infinte || loops_left > 1)
+            while (infinte || loops_left > 0)
             {
                 if (!infinte)
                 {
