@@ -57,7 +57,7 @@ public class SaveFileTests : IDisposable
     public void AnUnreadableLevelFileLeavesTheOtherCreatedLevelsToLoad()
     {
         var save = new SaveHandler();
-        Assert.True(save.saveCreatedLevel(new LevelDesignSaveData(new List<BoardSpace> { normal(0, 0) }, "Pond", "me", Regions.MEADOW), false));
+        Assert.True(GaldeRex.Save.SaveHandler.SaveData(new LevelDesignSaveData(new List<BoardSpace> { normal(0, 0) }, "Pond", "me", Regions.MEADOW), "Pond_me.lvl", save.getFileLocation() + SaveHandler.lvl_save_folder));
         File.WriteAllText(Path.Combine(folder, "Save", SaveHandler.lvl_save_folder, "Broken.lvl"), "not a level");
 
         Assert.Equal(new[] { "Pond" }, save.loadAllLevelsInUserFolder().ConvertAll(_l => _l.name));
