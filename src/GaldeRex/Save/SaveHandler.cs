@@ -89,23 +89,10 @@ namespace GaldeRex.Save
 
                 var info = Directory.GetFiles(Application.persistentDataPath + "/" + _path, "*" + _extension);
 
-                BinaryFormatter formatter = new BinaryFormatter();
-
                 foreach (var file_path in info)
                 {
-                    // A file that cannot be read is skipped; the others are still loaded.
-                    try
-                    {
-                        using FileStream file_stream = File.Open(file_path, FileMode.Open);
-                        SaveFile<T> save_file = (SaveFile<T>)formatter.Deserialize(file_stream);
-                        file_stream.Close();
-
-                        data.Add(save_file.data);
-                    }
-                    catch (Exception _e)
-                    {
-                        Debug.LogError(string.Format("Failed to load save file: {0} due to error: {1}", file_path, _e));
-                    }
+                    // A file that cannot be read is logged and skipped; the others are still loaded.
+                    LoadDataFromSetFolder<T>(file_path, "", true).doActionIfSome(data.Add);
                 }
 
                 return data;
