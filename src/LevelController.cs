@@ -250,7 +250,6 @@ public class LevelController : MonoBehaviour
         try
         {
             undoMove();
-            calculateReachableSpaces();
         }
         catch (Exception _e)
         {
