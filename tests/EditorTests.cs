@@ -29,7 +29,7 @@ public class EditorTests
     public void ACardOnAColourTileAndASecondButtonOfOneKeyShowTheirErrors()
     {
         using var play = new Play();
-        play.run("press editor", "press open-tiles", "press tile-blue", "click 1 0", "press close-tiles", "press open-cards", "click 1 0");
+        play.run(Play.card_on_colour_tile);
         Assert.Contains("error \"This tile cannot hold a card.\"", play.look());
 
         play.run("press close-cards", "press open-keys", "press button-2", "click 0 1", "click 0 2");

@@ -38,7 +38,7 @@ public class MainMenuTests
         Assert.Contains("title=level-meadow-fr", screen);
         Assert.Contains("help-core-text \"Ouvrez un chemin", screen);
 
-        play.run("press editor", "press open-tiles", "press tile-blue", "click 1 0", "press close-tiles", "press open-cards", "click 1 0");
+        play.run(Play.card_on_colour_tile);
         Assert.Contains("error \"Cette case ne peut pas porter de carte.\"", play.look());
     }
 

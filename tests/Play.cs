@@ -21,10 +21,13 @@ sealed class Play : IDisposable
         .Select(_up => Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, string.Concat(Enumerable.Repeat("../", _up)), "Assets")))
         .First(Directory.Exists);
 
-    /// <summary>A new run; _debug_level is the file given with --debug-level.</summary>
     /// <summary>Lvl 1: B4 onto B5, reveal R9 on the path and carry it out of the way.</summary>
     public static readonly string[] win_level_1 = { "click 1 0", "click 0 0", "click 1 1", "click 1 1", "click 0 2", "wait 3" };
 
+    /// <summary>In the editor, a colour tile and then a card put on it, which the editor refuses.</summary>
+    public static readonly string[] card_on_colour_tile = { "press editor", "press open-tiles", "press tile-blue", "click 1 0", "press close-tiles", "press open-cards", "click 1 0" };
+
+    /// <summary>A new run; _debug_level is the file given with --debug-level.</summary>
     public Play(bool _dev = false, string _folder = null, string _debug_level = null)
     {
         folder = _folder ?? Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid());
