@@ -1,240 +1,318 @@
-using GaldeRex;
-using System;
 using System.Collections.Generic;
 using UnityEngine;
-
-/// <summary>
-/// Serialised form of one board space; extra_data holds the target colour, the number, or the
-/// button key depending on type.
-/// </summary>
-[System.Serializable]
-public struct BoardSpaceSaveData
+using System.Linq;
+using GaldeRex;
+public static class BoardHelper
 {
-    public BoardSpace.SpaceType type;
-    public STupple<int, int> position;
-    public DeckSaveData occupant;
-    public int extra_data;
+   // Conversion from grid to world, incorporates scale of assets and space between assets.
+   public const float pos_conversion = 2.45f;
 
-    /// <summary>
-    /// Button spaces pass their key in as extra data so it survives a save.
-    /// </summary>
-    public BoardSpaceSaveData(SpaceButtonGate _space, int _extra_data)
-    {
-        type = _space.Type;
-        position = new STupple<int, int>(_space.grid_position.x, _space.grid_position.y);
+   /// <summary>
+   /// Collects every space reachable from any start space, without adding the starts' neighbours up
+   /// front. Duplicates across starts collapse in the set.
+   /// </summary>
+   public static HashSet<BoardSpace> getAllSpacesFromStart(this HashSet<BoardSpace> _start_spaces)
+   {
+      HashSet<BoardSpace> retur = new HashSet<BoardSpace>();
+      foreach (BoardSpace sp in _start_spaces)
+      {
+         retur.addRange(sp.getAllNavigatableSpaces(false, false));
+      }
+      return retur;
+   }
 
-        // An empty space saves a null occupant, which createBoardSpace reads back as no deck.
-        occupant = null;
-        if (_space.occupant.is_some)
-        {
-            occupant = _space.occupant.value.toSave();
-        }
+   public static HashSet<BoardSpace> getAllNavigatableSpaces(this BoardSpace _start, bool _deck = false, bool _add_neighbours = true)
+   {
+      // Spaces can be navigated through decks, therefore if player is looking for all navigatable spaces with deck in hand then none of this needs to be checked
+      // Deck in hand can only be placed on empty non-traversable, therefore all neighbours of traversable tiles are valid as there is a connected way to get to that neighbour.
+      if (_deck)
+      {
+         return _start.neighbours.toHashSet();
+      }
 
-        extra_data = _extra_data;
-    }
+      // Search all spaces, end conditions - no more spaces to search 
+      List<BoardSpace> to_search = _start.makeListFromItem();
+      List<BoardSpace> tried = _start.makeListFromItem();
+      // When neighbours are requested they are included even if the start itself is not
+      // traversable.
+      HashSet<BoardSpace> retur = _add_neighbours ? _start.neighbours.toHashSet() : _start.makeListFromItem().toHashSet();
+      // The first space expanded is the start, so this lets a non-traversable start still spread
+      // to its neighbours once; later non-traversable spaces are added but never expanded.
+      bool add_nbs_this_time = _add_neighbours;
+      while (to_search.Count > 0)
+      {
+         retur.Add(to_search[0]);
+         if(to_search[0].Traversable || add_nbs_this_time)
+         {
+            // Marking spaces as tried when queued, not when visited, keeps each space from being
+            // queued twice.
+            IEnumerable<BoardSpace> to_add = to_search[0].neighbours.Where(_t => !tried.Contains(_t));
+            to_search.addRange(to_add);
+            tried.addRange(to_add);
+         }
+         add_nbs_this_time = false;
+         to_search.RemoveAt(0);
+      }
+      return retur;
+   }
+   /// <summary>
+   /// Same search, then keeps only spaces where this deck may be placed.
+   /// </summary>
+   public static HashSet<BoardSpace> getAllNavigatbleSpaces(this BoardSpace _start, AbstractDeck _deck)
+   {
+      return _start.getAllNavigatableSpaces(_deck.Is_Deck).Where(_s => _s.canPlaceDeck(_deck)).toHashSet();
+   }
 
-    public BoardSpaceSaveData(SpaceButtonTrigger _space, int _extra_data)
-    {
-        type = _space.Type;
-        position = new STupple<int, int>(_space.grid_position.x, _space.grid_position.y);
+   /// <summary>
+   /// Grid (2, -1) maps to world (4.9, -2.45, 0).
+   /// </summary>
+   public static Vector3 gridToWorldPos(this Vector2Int _grid_pos)
+   {
+      return new Vector3(_grid_pos.x * pos_conversion, _grid_pos.y * pos_conversion, 0f);
+   }
 
-        occupant = null;
-        if (_space.occupant.is_some)
-        {
-            occupant = _space.occupant.value.toSave();
-        }
+   /// <summary>
+   /// Vine coordinates are at double grid resolution, so vine (1, 0) sits halfway between grid (0,
+   /// 0) and (1, 0).
+   /// </summary>
+   public static Vector3 vineToWorldPos(this Vector2Int _vine_pos)
+   {
+      return _vine_pos.gridToWorldPos() / 2;
+   }
 
-        extra_data = _extra_data;
-    }
+   public static Vector2Int worldToGridPos(this Vector3 _pos)
+   {
+      // Rounds to the nearest cell, so a world x of 3.6 (1.47 cells) gives grid x 1.
+      return new Vector2Int(Mathf.RoundToInt(_pos.x /pos_conversion), Mathf.RoundToInt(_pos.y / pos_conversion));
+   }
 
-    public BoardSpaceSaveData(BoardSpace _space)
-    {
-        type = _space.Type;
-        position = new STupple<int, int>(_space.grid_position.x, _space.grid_position.y);
+   public static Vector2Int gridToVinePos(this Vector2Int _grid_pos)
+   {
+      return _grid_pos * 2;
+   }
 
-        occupant = null;
-        if (_space.occupant.is_some)
-        {
-            occupant = _space.occupant.value.toSave();
-        }
-        
-        extra_data = 0;
-        // A used-up colour space reports NORMAL, so its colour is not saved and it reloads as a
-        // plain space.
-        if (_space.Type == BoardSpace.SpaceType.COLOUR_CHANGE) extra_data = (int)(_space as SpaceColour).change_colour;
-        else if (_space.Type == BoardSpace.SpaceType.NUMBER_CHANGE) extra_data = (_space as SpaceNumber).change_number;
-    }
+   public static List<Vector2Int> getNeighbourPositions(this BoardSpace _space)
+   {
+      return getNeighbourPositions(_space.grid_position);
+   }
 
-    public BoardSpace createBoardSpace()
-    {
-        BoardSpace space;
+   /// <summary>
+   /// Order is right, up, left, down.
+   /// </summary>
+   public static List<Vector2Int> getNeighbourPositions(this Vector2Int _grid_pos)
+   {
+      List<Vector2Int> retur = new List<Vector2Int>();
+      retur.Add(_grid_pos + new Vector2Int(1, 0));
+      retur.Add(_grid_pos + new Vector2Int(0, 1));
+      retur.Add(_grid_pos + new Vector2Int(-1, 0));
+      retur.Add(_grid_pos + new Vector2Int(0, -1));
+      return retur;
+   }
 
-        // Each space type must map to its own constructor here, or loading throws.
-        switch (type)
-        {
-            case BoardSpace.SpaceType.NORMAL:
-                space = new SpaceNormal(new Vector2Int(position.type_1, position.type_2));
-                break;
-            case BoardSpace.SpaceType.COLOUR_CHANGE:
-                space = new SpaceColour(new Vector2Int(position.type_1, position.type_2), (CardColours)extra_data);
-                break;
-            case BoardSpace.SpaceType.NUMBER_CHANGE:
-                space = new SpaceNumber(new Vector2Int(position.type_1, position.type_2), extra_data);
-                break;
-            case BoardSpace.SpaceType.BLOCKING:
-                space = new SpaceBlock(new Vector2Int(position.type_1, position.type_2));
-                break;
-            case BoardSpace.SpaceType.BUTTON_TRIGGER:
-                space = new SpaceButtonTrigger(new Vector2Int(position.type_1, position.type_2), extra_data);
-                break;
-            case BoardSpace.SpaceType.BUTTON_GATE:
-                space = new SpaceButtonGate(new Vector2Int(position.type_1, position.type_2), extra_data);
-                break;
-            default:
-                throw new ArgumentException($"Saved space type unknown! Please set up space type {type} in BoardSpaceSaveData.createBoardSpace()");
-        }
+   public static List<BoardSpace> getNeighbours(this BoardSpace _space, Dictionary<Vector2Int, BoardSpace> _board)
+   {
+      return _space.getNeighbours(_board, _s => _s);
+   }
 
-        // The deck is written straight in, so no placement effects such as colour change or button
-        // callbacks run.
-        if (occupant != null) space.overrideDeck(occupant.createDeck());
+   public static List<BoardSpace> getNeighbours<T>(this BoardSpace _space, Dictionary<Vector2Int, T> _board, System.Func<T, BoardSpace> _get_space)
+   {
+      List<Vector2Int> neighbour_indicies = _space.getNeighbourPositions();
+      List<BoardSpace> neighbours = new();
+      // Missing keys and null entries are skipped, so edge spaces get fewer than four neighbours.
+      neighbour_indicies.ForEach(_p => { if (_board.ContainsKey(_p) && _board[_p] != null) neighbours.add(_get_space(_board[_p])); });
+      return neighbours;
+   }
 
-        return space;
-    }
-}
+   /// <summary>
+   /// Returns the empty positions that touch the given positions orthogonally; an empty list gives
+   /// an empty contour.
+   /// </summary>
+   public static List<Vector2Int> getContour(this List<Vector2Int> _board_pos)
+   {
+      HashSet<Vector2Int> contour = new HashSet<Vector2Int>();
+      HashSet<Vector2Int> on_board = new HashSet<Vector2Int>();
 
-/// <summary>
-/// One grid cell; its occupant is a stack of cards or nothing.
-/// </summary>
-public abstract class BoardSpace
-{
-    public enum SpaceType
-    {
-        NORMAL,
-        COLOUR_CHANGE,
-        NUMBER_CHANGE,
-        BLOCKING,
-        BUTTON_TRIGGER,
-        BUTTON_GATE
-    }
+      foreach(Vector2Int p in _board_pos)
+      {
+         on_board.Add(p);
+         contour.addRange(p.getNeighbourPositions());
+      }
 
-    public Action<Vector2Int, SpaceType> on_space_changed;
-    public Vector2Int grid_position { get; private set; }
-    public List<BoardSpace> neighbours { get; private set; }
-    public Maybe<AbstractDeck> occupant { get; protected set; } = new();
-    /// <summary>
-    /// Hidden decks cannot be lifted.
-    /// </summary>
-    public virtual bool CanPickUp { get { return !Empty && occupant.is_some && occupant.value.Visible; } }
-    public virtual bool Empty { get { return !occupant.is_some; } }
-    public abstract bool Traversable { get; }
-    public abstract SpaceType Type { get; }
+      return (from _s in contour where !on_board.Contains(_s) select _s).ToList();
+   }
 
-    public BoardSpace(Vector2Int _pos)
-    {
-        grid_position = _pos;
-    }
+   /// <summary>
+   /// Empty when the camera is not over a board space.
+   /// </summary>
+   public static Maybe<Vector2Int> getClosestGridPos<T>(this Dictionary<Vector2Int, T> _board, Vector3 _cam_pos)
+   {
+      Vector2Int closest_grid_pos = _cam_pos.worldToGridPos();
+      if (!_board.ContainsKey(closest_grid_pos))
+      {
+         return new Maybe<Vector2Int>();
+      }
+      return closest_grid_pos.maybe();
+   }
 
-    /// <summary>
-    /// Neighbours may be set only once unless _force is given; a second set without it throws.
-    /// </summary>
-    public void setNeighbours(List<BoardSpace> _neighbours, bool _force = false)
-    {
-        if (!_force && neighbours != null) throw new Exception("Neighbours already defined! In BoardSpace.setNeighbours()!");
+   public static Vector2Int getMin<T>(this Dictionary<Vector2Int, T> _board, bool _vine = false)
+   {
+      return _vine ? _board.getMinVine() : _board.getMinGrid();
+   }
+   public static Vector2Int getMax<T>(this Dictionary<Vector2Int, T> _board, bool _vine = false)
+   {
+      return _vine ? _board.getMaxVine() : _board.getMaxGrid();
+   }
 
-        neighbours = _neighbours;
-    }
+   /// <summary>
+   /// Linq Min and Max throw on an empty board, so these need at least one key.
+   /// </summary>
+   public static Vector2Int getMinGrid<T>(this Dictionary<Vector2Int, T> _board)
+   {
+      return new Vector2Int(_board.Keys.Min(_v => _v.x), _board.Keys.Min(_v => _v.y));
+   }
+   public static Vector2Int getMaxGrid<T>(this Dictionary<Vector2Int, T> _board)
+   {
+      return new Vector2Int(_board.Keys.Max(_v => _v.x), _board.Keys.Max(_v => _v.y));
+   }
+   public static Vector2Int getMinVine<T>(this Dictionary<Vector2Int, T> _board)
+   {
+      return new Vector2Int(_board.Keys.Min(_v => _v.x) * 2, _board.Keys.Min(_v => _v.y) * 2);
+   }
+   public static Vector2Int getMaxVine<T>(this Dictionary<Vector2Int, T> _board)
+   {
+      return new Vector2Int(_board.Keys.Max(_v => _v.x) * 2, _board.Keys.Max(_v => _v.y) * 2);
+   }
 
-    public void setCallback(Action<Vector2Int, SpaceType> _on_space_change)
-    {
-        on_space_changed = _on_space_change;
-    }
+   /// <summary>
+   /// A grass position is an odd vine coordinate at a tile corner. Integer division by two maps
+   /// each of its four diagonal vine corners to a grid cell; e.g. (1, 1) checks (1, 1), (0, 1), (1,
+   /// 0), (0, 0). Integer division truncates towards zero, so the cells checked for negative
+   /// corners differ from floor division.
+   /// </summary>
+   public static bool checkGrassPos<T>(this Vector2Int _grass_pos, Dictionary<Vector2Int, T> _board, int _required = 3)
+   {
+      int counter = 0;
+      for (int i = 0; i < 4; i++)
+      {
+         Vector2Int checker = new Vector2Int(_grass_pos.x + ((i % 2) * 2 - 1), _grass_pos.y + (i < 2 ? 1 : -1)) / 2;
+         counter += _board.ContainsKey(checker) ? 1 : 0;
+      }
+      return counter >= _required;
+   }
 
-    public AbstractDeck pickUpDeck(bool _card)
-    {
-        if (!CanPickUp) throw new ArgumentException("Cannot pick up deck! Can pick up is set to false!");
+   public static List<Vector2Int> getSurroundingGrassPositions(this Vector2Int _tile_pos)
+   {
+      List<Vector2Int> grass_pos = new();
+      for (int i = 0; i < 4; i++)
+      {
+         // Diagonal offsets: (+1,+1), (-1,+1), (+1,-1), (-1,-1) around the tile in vine
+         // coordinates.
+         grass_pos.add(_tile_pos.gridToVinePos() + new Vector2Int((i % 2) * 2 - 1, (i < 2 ? 1 : -1)));
+      }
+      return grass_pos;
+   }
 
-        if (!occupant.is_some) throw new ArgumentException("Cannot pick up deck! No deck to pick up!");
+   public static HashSet<Vector2Int> getAllRequiredVines(this Dictionary<Vector2Int, BoardSpace> _board)
+   {
+      HashSet<Vector2Int> more_positions = new HashSet<Vector2Int>();
 
-        // Taking one card leaves the rest of the stack where it was.
-        if (_card)
-        {
-            AbstractDeck card = CardsHelper.createAbstractDeck(occupant.value.Top_card, occupant.value.Visible);
-            occupant = occupant.value.removeTopCard();
-            // Button triggers use this hook to report the new state to their gates.
-            onDeckPickUp();
-            return card;
-        }
+      foreach (KeyValuePair<Vector2Int, BoardSpace> _space in _board)
+      {
+         // Sums the two grid positions, which for neighbours is twice their midpoint, i.e. the
+         // vine position between them; e.g. (1, 0) and (2, 0) give (3, 0).
+         more_positions.addRange(_space.Value.neighbours.Select(_n => _n.grid_position + _space.Key));
+      }
 
-        AbstractDeck deck = occupant.value;
-        occupant = new();
-        onDeckPickUp();
-        return deck;
-    }
+      return more_positions;
+   }
 
-    public bool canPlaceDeck(AbstractDeck _deck, bool _force = false)
-    {
-        if (!_force)
-        {
-            // A single card can always go on an empty space; a whole deck cannot.
-            if (!_deck.Is_Deck && Empty) return true;
-            // Otherwise the space needs a visible stack the top card can stack onto, plus the
-            // subtype's own check.
-            return occupant.is_some && occupant.value.Visible && CardsHelper.canStack(_deck.Top_card, occupant.value.Top_card) && spaceCheck(_deck);
-        }
+   /// <summary>
+   /// One arrow below each space in the lowest row and one above each in the highest row, nudged by
+   /// small world offsets.
+   /// </summary>
+   public static HashSet<Vector3> getAllRequiredArrows(this Dictionary<Vector2Int, BoardSpace> _board)
+   {
+      HashSet<Vector3> retur = new HashSet<Vector3>();
 
-        return true;
-    }
+      int min_y = _board.Keys.Min(_p => _p.y);
+      int max_y = _board.Keys.Max(_p => _p.y);
+      foreach(KeyValuePair<Vector2Int, BoardSpace> _space in _board)
+      {
+         if(_space.Key.y == min_y)
+         {
+            Vector2Int vine_pos = (_space.Key * 2) + new Vector2Int(0, -1);
+            retur.Add(vine_pos.vineToWorldPos() + new Vector3(0.0f, -0.2f, 0));
+         }
+         if (_space.Key.y == max_y)
+         {
+            Vector2Int vine_pos = (_space.Key * 2) + new Vector2Int(0, 1);
+            retur.Add(vine_pos.vineToWorldPos() + new Vector3(0.0f, 0.15f, 0));
+         }
+      }
 
-    public virtual bool spaceCheck(AbstractDeck _deck)
-    {
-        return true;
-    }
+      return retur;
+   }
 
-    public void placeDeck(AbstractDeck _deck)
-    {
-        // The incoming deck is combined onto whatever already sits here.
-        if (occupant.is_some) occupant = CardsHelper.combine(_deck, occupant.value).maybe();
-        else occupant = _deck.maybe();
+   public static HashSet<Vector2Int> getAllRequiredGrassPatches(this Dictionary<Vector2Int, BoardSpace> _board)
+   {
+      HashSet<Vector2Int> retur = new();
+      
+      Vector2Int first_outer_lower = _board.getMin(true);
+      Vector2Int first_outer_upper = _board.getMax(true);
+      // Steps over odd vine coordinates strictly inside the board bounds; a patch needs three of
+      // its four surrounding cells occupied by default.
+      for(int x = first_outer_lower.x + 1; x < first_outer_upper.x; x += 2)
+      {
+         for(int y = first_outer_lower.y + 1; y < first_outer_upper.y; y += 2)
+         {
+            if(new Vector2Int(x, y).checkGrassPos(_board))
+            {
+               retur.Add(new Vector2Int(x, y));
+            }
+         }
+      }
 
-        onDeckPlaced(occupant.value);
-    }
+      return retur;
+   }
 
-    public abstract void onDeckPlaced(AbstractDeck _deck);
-    
-    public virtual void onDeckPickUp() { }
+   /// <summary>
+   /// Throws for any space type not listed, so each new type must be added here.
+   /// </summary>
+   public static bool canHaveCardOnStart(this BoardSpace.SpaceType _type)
+   {
+      switch (_type)
+      {
+         case BoardSpace.SpaceType.BLOCKING:
+            return true;
+         case BoardSpace.SpaceType.NORMAL:
+            return true;
+         case BoardSpace.SpaceType.BUTTON_GATE:
+            return true;
+         case BoardSpace.SpaceType.BUTTON_TRIGGER:
+            return true;
+         case BoardSpace.SpaceType.COLOUR_CHANGE:
+            return false;
+         case BoardSpace.SpaceType.NUMBER_CHANGE:
+            return false;
+         default:
+            throw new System.ArgumentException($"Space type: {_type} not set up in BoardHelper.canHaveCardOnStart()!");
+      }
+   }
 
-    /// <summary>
-    /// Sets the deck directly, skipping placement checks and callbacks.
-    /// </summary>
-    public void overrideDeck(AbstractDeck _deck)
-    {
-        occupant = _deck.maybe();
-    }
+   public static List<Vector2Int> getPositionsOfGates(this SpaceButtonTrigger _space, Dictionary<Vector2Int, BoardSpace> _board)
+   {
+      List<Vector2Int> retur = new List<Vector2Int>();
 
-    public void overrideDeleteDeck()
-    {
-        occupant = new();
-    }
+      foreach(KeyValuePair<Vector2Int, BoardSpace> _pair in _board)
+      {
+         // Only the last decimal digit of the gate key is compared, e.g. gate key 23 opens with
+         // trigger key 3; a non-gate with BUTTON_GATE type would make the cast yield null.
+         if (_pair.Value.Type == BoardSpace.SpaceType.BUTTON_GATE && (_pair.Value as SpaceButtonGate).key % 10 == _space.key)
+         {
+            retur.add(_pair.Key);
+         }
+      }
 
-    public virtual BoardSpaceSaveData getSaveData()
-    {
-        return new(this);
-    }
-
-    /// <summary>
-    /// Copies the occupant reference from a saved space, then lets the subtype restore its own
-    /// state.
-    /// </summary>
-    public void undoMove(BoardSpace _space)
-    {
-        occupant = _space.occupant;
-        undoMoveSpecial(_space);
-    }
-
-    protected abstract void undoMoveSpecial(BoardSpace _space);
-
-    public virtual bool canMakeVisible()
-    {
-        return true;
-    }
+      return retur;
+   }
 }
