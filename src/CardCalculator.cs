@@ -47,7 +47,7 @@ public class CardCalculator : MonoBehaviour
     /// </summary>
     public List<CardData> getCardsPutOn()
         => makeListFromItem(new CardData(CardColours.GREEN, user_card.value))
-        .maybeAdd(() => user_card.value < 13, () => new CardData(CardColours.BLUE, user_card.value + 1))
+        .maybeAdd(() => user_card.value < LevelHelper.highest_number, () => new CardData(CardColours.BLUE, user_card.value + 1))
         .maybeAdd(() => user_card.value > 0, () => new CardData(CardColours.RED, user_card.value - 1));
 
     /// <summary>
@@ -62,7 +62,7 @@ public class CardCalculator : MonoBehaviour
                 if (user_card.value == 0) return new List<CardData>();
                 return addAll(new List<CardColours>()).Select(_c => new CardData(_c, user_card.value - 1)).ToList();
             case CardColours.RED:
-                if (user_card.value == 13) return new List<CardData>();
+                if (user_card.value == LevelHelper.highest_number) return new List<CardData>();
                 return addAll(new List<CardColours>()).Select(_c => new CardData(_c, user_card.value + 1)).ToList();
             case CardColours.GREEN:
                 return addAll(new List<CardColours>()).Select(_c => new CardData(_c, user_card.value)).ToList();
