@@ -19,10 +19,10 @@ public class SpaceObject : MonoBehaviour
         if (_space is SpaceButtonGate) setGate((_space as SpaceButtonGate).Open);
     }
     /// <summary>
-    /// Here _extra is the sprite key and _sprite is passed on as the gate check value.
+    /// Here _extra is the sprite key.
     /// </summary>
-    public void modify(BoardSpace.SpaceType _type, int _extra = 0, int _sprite = 0) =>
-        visuals.changeTileVisuals(_type, _extra, _sprite);
+    public void modify(BoardSpace.SpaceType _type, int _extra = 0, int _check_gate = 0) =>
+        visuals.changeTileVisuals(_type, _extra, _check_gate);
 
     public void setOutlineState(OutlineState _state) => visuals.setOutlineState(_state);
 
