@@ -228,8 +228,8 @@ namespace GaldeRex.Save
         {
             using (var ms = new MemoryStream(_data))
             {
-                BinaryFormatter _br = new BinaryFormatter();
-                return (T)_br.Deserialize(ms);
+                BinaryFormatter formatter = new BinaryFormatter();
+                return (T)formatter.Deserialize(ms);
             }
         }
 
@@ -275,9 +275,9 @@ namespace GaldeRex.Save
 
         public static bool getPlayerPrefsBool(string _key, bool _default = false)
         {
-            int num = getPlayerPrefsInt(_key, -1);
+            int stored_value = getPlayerPrefsInt(_key, -1);
 
-            return num != -1 ? (num == 1 ? true : false) : _default;
+            return stored_value != -1 ? (stored_value == 1 ? true : false) : _default;
         }
 
         public static void savePlayerPref(string _key, string _value, bool _save = true)
