@@ -52,7 +52,7 @@ public class CanvasScalerResolution : MonoBehaviour
         {
             if (ratio < 0)
             {
-                ratio = (float)Screen.width / (float)Screen.height / 1.7777778f;
+                ratio = (float)Screen.width / Screen.height / 1.7777778f;
             }
             return ratio;
         }

@@ -12,7 +12,7 @@ namespace GaldeRex
             Vector3[] bezier = new Vector3[_precision];
 
             float  t = 0;
-            float dt = (float)1 / _precision;
+            float dt = 1f / _precision;
             for (int i = 0; i < _precision; i++)
             {
                 float t_square = Mathf.Pow(t, 2);
@@ -60,7 +60,7 @@ namespace GaldeRex
             for (int p = 0; p < _precision; p++)
             {
 
-                if (((double)1 - t < 5e-06))
+                if (1 - t < 5e-06)
                 {
                     t = 1;
                 }
