@@ -29,7 +29,7 @@ public class LevelCompletedUI : SceneChangeMenu
     //Functions
     private void Start()
     {
-        CoroutineLibrary.start<LevelCompletedUI>(checkLevelEditor(), this);
+        CoroutineLibrary.start(checkLevelEditor(), this);
     }
     //To Call, when level name change input feild change
     public void levelNameChange(string _name)
@@ -49,7 +49,7 @@ public class LevelCompletedUI : SceneChangeMenu
 
         // Stops any running fade so an earlier message's timer cannot hide the new one early.
         CoroutineLibrary.stopCoroutineIfSome(text_coroutine, this);
-        text_coroutine = CoroutineLibrary.start<LevelCompletedUI>(fadeText(1), this).maybe();
+        text_coroutine = CoroutineLibrary.start(fadeText(1), this).maybe();
     }
     public void onSaveFail(string _error)
     {
@@ -59,7 +59,7 @@ public class LevelCompletedUI : SceneChangeMenu
 
         CoroutineLibrary.stopCoroutineIfSome(text_coroutine, this);
         // Failures stay up 10 s rather than 1 s so the error text can be read.
-        text_coroutine = CoroutineLibrary.start<LevelCompletedUI>(fadeText(10), this).maybe();
+        text_coroutine = CoroutineLibrary.start(fadeText(10), this).maybe();
     }
 
     private IEnumerator fadeText(float _wait_duration)
@@ -93,13 +93,13 @@ public class LevelCompletedUI : SceneChangeMenu
         base.onMenuOpen();
         background_group.interactable = true;
         background_group.blocksRaycasts = true;
-        CoroutineLibrary.start<LevelCompletedUI>(CoroutineLibrary.fadeGroup(background_group, 1, 0.25f), this);
+        CoroutineLibrary.start(CoroutineLibrary.fadeGroup(background_group, 1, 0.25f), this);
     }
     protected override void onMenuClose()
     {
         base.onMenuClose();
         background_group.interactable = false;
         background_group.blocksRaycasts = false;
-        CoroutineLibrary.start<LevelCompletedUI>(CoroutineLibrary.fadeGroup(background_group, 0f, 0.25f), this);
+        CoroutineLibrary.start(CoroutineLibrary.fadeGroup(background_group, 0f, 0.25f), this);
     }
 }

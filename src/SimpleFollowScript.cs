@@ -23,7 +23,7 @@ public class SimpleFollowScript : MonoBehaviour
         // reset to -1 so it cannot be scheduled again.
         if(center_and_grow_at > 0)
         {
-            CoroutineLibrary.start<SimpleFollowScript>(CoroutineLibrary.wait(center_and_grow_at).addCallback(centerAndGrow), this);
+            CoroutineLibrary.start(CoroutineLibrary.wait(center_and_grow_at).addCallback(centerAndGrow), this);
             center_and_grow_at = -1;
         }
     }
@@ -54,8 +54,8 @@ public class SimpleFollowScript : MonoBehaviour
         stop_update_loop = true;
 
         Camera cam = GetComponent<Camera>();
-        CoroutineLibrary.start<SimpleFollowScript>(CoroutineLibrary.moveTransform(transform, new Vector3(0, 0, -10), 6.5f, Extensions.easeInOutFunc), this);
-        CoroutineLibrary.start<SimpleFollowScript>(CoroutineLibrary.doActionForTime((float _f) =>
+        CoroutineLibrary.start(CoroutineLibrary.moveTransform(transform, new Vector3(0, 0, -10), 6.5f, Extensions.easeInOutFunc), this);
+        CoroutineLibrary.start(CoroutineLibrary.doActionForTime((float _f) =>
         {
             cam.orthographicSize = 2 + 3 * _f;
         },
