@@ -82,12 +82,11 @@ namespace GaldeRex
         public static Vector3 BezierPoint2D(this List<Vector3> _initial_points, float _t)
         {
             int points_count = _initial_points.Count;
-            float t = _t;
 
             Vector2 cur_point = new Vector2(0, 0);
             for (int q = 0; q < points_count; q++)
             {
-                float bernstein = Bernstein(points_count - 1, q, t);
+                float bernstein = Bernstein(points_count - 1, q, _t);
                 cur_point.x += bernstein * _initial_points[q].x;
                 cur_point.y += bernstein * _initial_points[q].y;
             }

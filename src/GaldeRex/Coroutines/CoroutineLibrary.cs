@@ -464,7 +464,7 @@ namespace GaldeRex.Coroutines
             }
 
             // True only once every flag is set; an empty array passes at once.
-            while (!complete_list.Aggregate<bool, bool>(true, (_a, _b) => _b && _a))
+            while (!complete_list.Aggregate(true, (_a, _b) => _b && _a))
             {
                 yield return null;
             }
